@@ -22,8 +22,8 @@ namespace Bricklike
             bool AllHit = false;
 
             // If collides with tiles
-            if (newX > 0 && newX < tiles.GetLength(0) &&
-                newY > 0 && newY < tiles.GetLength(1))
+            if (newX >= 0 && newX < tiles.GetLength(0) &&
+                newY >= 0 && newY < tiles.GetLength(1))
             {
                 BLTile t = tiles[newX, newY];
 
@@ -63,7 +63,7 @@ namespace Bricklike
                 // Hit everything possible. Destroy self!
                 if (AllHit)
                 {
-                    Die();
+                    BLSimulator.Simulator.DestroyCreature(this);
                     LastAction = new BLAction();
                     waitTime = 1;
                 }

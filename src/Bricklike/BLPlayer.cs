@@ -70,6 +70,9 @@ namespace Bricklike {
 
 			Name = "Bran the Builder";
 
+			// The press that started the run must be let go before it acts
+			mPrevPadState.Reset();
+
 			ActionDescriptor createStone = new ActionDescriptor();
 			createStone.Ability = Ability.PLACE_STONE;
 			createStone.Description = "Place Tile";

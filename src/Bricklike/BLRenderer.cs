@@ -14,11 +14,9 @@ using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using InputNamespace;
 using BLSimulator;
 
 namespace Bricklike
@@ -483,7 +481,7 @@ namespace Bricklike
 
             // The specialty tile is drawn at CharTileWidth by CharTileHeight from the image that
             // BLTile.TileSpriteIndex picks.
-            spriteBatch.Draw(mTileImages[BLSimulator.BLTile.TileSpriteIndex(c.TileSpecialty)], new Rectangle(CharTileX,CharTileY,CharTileWidth,CharTileHeight), Color.White);
+            spriteBatch.Draw(mTileImages[BLTile.TileSpriteIndex(c.TileSpecialty)], new Rectangle(CharTileX,CharTileY,CharTileWidth,CharTileHeight), Color.White);
 
             spriteBatch.End();
         }
@@ -601,13 +599,13 @@ namespace Bricklike
 			{
 				int specialty = Simulator.Player.TileSpecialties[i];
                 //Add in Specialties!
-                if (specialty == (int)BLTile.Type.Lava)
+                if (specialty == (int)BLTile.TileType.LAVA)
                     spriteBatch.DrawString(HUDFont, "Fire Specialty", pos, Color.White);
-                if (specialty == (int)BLTile.Type.Acid)
+                if (specialty == (int)BLTile.TileType.ACID)
                     spriteBatch.DrawString(HUDFont, "Acid Specialty", pos, Color.White);
-                if (specialty == (int)BLTile.Type.Water)
+                if (specialty == (int)BLTile.TileType.WATER)
                     spriteBatch.DrawString(HUDFont, "Water Specialty", pos, Color.White);
-                if (specialty == (int)BLTile.Type.Trap)
+                if (specialty == (int)BLTile.TileType.TRAP)
                     spriteBatch.DrawString(HUDFont, "Trap Specialty", pos, Color.White);
                 pos.Y += StatSpacingY;
 			}
@@ -618,13 +616,13 @@ namespace Bricklike
                 int p2 = Simulator.Player.TilePreservations[i];
 
                 //Add in Preservations!
-                if (p2 == (int)BLTile.Type.Lava)
+                if (p2 == (int)BLTile.TileType.LAVA)
                     spriteBatch.DrawString(HUDFont, "Fire Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.Type.Acid)
+                if (p2 == (int)BLTile.TileType.ACID)
                     spriteBatch.DrawString(HUDFont, "Acid Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.Type.Water)
+                if (p2 == (int)BLTile.TileType.WATER)
                     spriteBatch.DrawString(HUDFont, "Water Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.Type.Trap)
+                if (p2 == (int)BLTile.TileType.TRAP)
                     spriteBatch.DrawString(HUDFont, "Trap Preservation", pos, Color.White);
                 pos.Y += StatSpacingY;
 			}
@@ -652,9 +650,9 @@ namespace Bricklike
             pos.Y = LogY;
             // Walks the log from its last line to its first, so the newest line sits at LogY and
             // each older one 16 pixels higher.
-            for (int i = BLSimulator.BLLog.Get().Lines.Count - 1; i >= 0; --i)
+            for (int i = BLLog.Get().Lines.Count - 1; i >= 0; --i)
             {
-                spriteBatch.DrawString(HUDFont, BLSimulator.BLLog.Get().Lines[i]
+                spriteBatch.DrawString(HUDFont, BLLog.Get().Lines[i]
                     , pos, Color.White);
                 pos.Y += LogSpacingY;
             }
@@ -669,9 +667,9 @@ namespace Bricklike
 				{
 	                // Only tile items get an image, chosen by tile type and level; the slot frame
 	                // is drawn after it and so lies on top.
-	                if (p.Inventory[i].Type == BLItem.ItemType.Tile)
+	                if (p.Inventory[i].Type == BLInventoryItem.ItemType.TILE)
 	                {
-	                    spriteBatch.Draw(mTileImages[BLSimulator.BLTile.TileSpriteIndex(p.Inventory[i].TileType, p.Inventory[i].TileLevel)], pos, Color.White);
+	                    spriteBatch.Draw(mTileImages[BLTile.TileSpriteIndex(p.Inventory[i].TileType, p.Inventory[i].TileLevel)], pos, Color.White);
 	                }
 				}
                 spriteBatch.Draw(HUDInventorySlot, pos, Color.White);

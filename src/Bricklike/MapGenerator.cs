@@ -131,7 +131,7 @@ namespace Bricklike
                 for (int j = 0; j < map.GetLength(1); j++)
                 {
                     convMap[i,j] = new BLTile();
-                    convMap[i, j].Type = (BLTile.BLTileType) ConvertTile(map[i,j], rng);
+                    convMap[i, j].Type = ConvertTile(map[i,j], rng);
                 }
             }
             PlaceRandomWalls(convMap, rng);
@@ -307,7 +307,7 @@ namespace Bricklike
                             nx < map.GetLength(0) &&
                             ny < map.GetLength(1) && map[nx, ny].Type == BLTile.BLTileType.STONE)
                         {
-                            map[nx, ny].Type = (BLTile.BLTileType)wallType;
+                            map[nx, ny].Type = wallType;
                             map[nx, ny].Level = wallLevel;
                         }
                     }
@@ -326,7 +326,7 @@ namespace Bricklike
                             nx < map.GetLength(0) &&
                             ny < map.GetLength(1) && map[nx, ny].Type == BLTile.BLTileType.STONE)
                         {
-                            map[nx, ny].Type = (BLTile.BLTileType)wallType;
+                            map[nx, ny].Type = wallType;
                             map[nx, ny].Level = wallLevel;
                         }
                     }
@@ -351,7 +351,7 @@ namespace Bricklike
             GetSafeCoords(ref x, ref y, map);
             if (map[x,y].Type == BLTile.BLTileType.STONE)
             {
-                map[x, y].Type = (BLTile.BLTileType) type;
+                map[x, y].Type = type;
                 map[x, y].Level = level;
             }
         }

@@ -17,6 +17,8 @@ namespace TalmeLix
 	 * Texture2D container
 	 */
 	private Dictionary<string, Texture2D> TexData;
+	private ContentManager Content;
+	private GraphicsDevice Device;
 
 	private ResourceCollector()
 	{
@@ -33,6 +35,13 @@ namespace TalmeLix
 	    return Self;
 	}
 
+	public void LoadContent(ContentManager content, GraphicsDevice device)
+	{
+	    Content = content;
+	    Device = device;
+	    TexData = new Dictionary<string, Texture2D>();
+	}
+
 	/// <summary>
         /// Gets an image by string. Must be the content name in the pipeline.
         /// </summary>
@@ -44,7 +53,11 @@ namespace TalmeLix
         /// </returns>
         public Texture2D GetTexture(string contentName)
         {
-	    return null;
+            if (!TexData.ContainsKey(contentName))
+            {
+                TexData[contentName] = Content.Load<Texture2D>(contentName);
+            }
+            return TexData[contentName];
         }
 
         /// <summary>
@@ -58,7 +71,11 @@ namespace TalmeLix
         /// </returns>
         public Texture2D GetTextureFromFile(string filename)
         {
-            return null;
+            if (!TexData.ContainsKey(filename))
+            {
+                TexData[filename] = Utilities.BitmapToTex2D(filename, Device);
+            }
+            return TexData[filename];
         }
 
         /// <summary>
@@ -73,7 +90,7 @@ namespace TalmeLix
         /// </returns>
         public bool IsTextureLoaded(string resourceName)
         {
-            return false;
+            return TexData.ContainsKey(resourceName);
         }
     }
 }
