@@ -3,6 +3,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Xml.Linq;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
@@ -34,9 +35,7 @@ namespace Microsoft.Xna.Framework.Content
 
         static string Field(XDocument description, string name)
         {
-            foreach (XElement element in description.Descendants(name))
-                return element.Value.Trim();
-            return "Regular";
+            return description.Descendants(name).First().Value.Trim();
         }
     }
 }

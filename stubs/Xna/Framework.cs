@@ -36,7 +36,7 @@ namespace Microsoft.Xna.Framework
                 try
                 {
                     TimeSpan now = clock.Elapsed;
-                    GameTime time = new GameTime(now, now - last);
+                    GameTime time = new GameTime(now - last);
                     last = now;
                     Update(time);
                     Draw(time);
@@ -111,15 +111,10 @@ namespace Microsoft.Xna.Framework
 
     public class GameTime
     {
-        public TimeSpan TotalGameTime;
         public TimeSpan ElapsedGameTime;
 
         public GameTime() { }
-        public GameTime(TimeSpan totalGameTime, TimeSpan elapsedGameTime)
-        {
-            TotalGameTime = totalGameTime;
-            ElapsedGameTime = elapsedGameTime;
-        }
+        public GameTime(TimeSpan elapsedGameTime) { ElapsedGameTime = elapsedGameTime; }
     }
 
     public struct Vector2

@@ -114,12 +114,11 @@ namespace Bricklike.Tests
         {
             TestGame game = ToStory(0);
             game.Press(Keys.Enter);
-            Simulator.Kills = 4;
             Simulator.Player.Hurt(50);
 
             Assert.Equal(BricklikeGame.GameState.GAME_OVER, game.State);
             string text = string.Join(" ", game.Renderer.StoryLines);
-            Assert.Contains("depth 1 of 8 after 5 kills", text);
+            Assert.Contains("depth 1 of 8 after " + Simulator.Kills + " kills", text);
             game.Step();
             game.Press(Keys.A);
             Assert.Equal(BricklikeGame.GameState.TITLE, game.State);

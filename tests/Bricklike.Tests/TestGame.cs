@@ -14,8 +14,6 @@ namespace Bricklike.Tests
     // The game as Program starts it, run frame by frame without a window
     public class TestGame : BricklikeGame
     {
-        TimeSpan mTotal;
-
         public TestGame()
         {
             Keyboard.Held.Clear();
@@ -29,8 +27,7 @@ namespace Bricklike.Tests
             Keyboard.Held.Clear();
             Keyboard.Held.UnionWith(held);
             TimeSpan elapsed = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
-            mTotal += elapsed;
-            GameTime time = new GameTime(mTotal, elapsed);
+            GameTime time = new GameTime(elapsed);
             Update(time);
             Draw(time);
         }
