@@ -155,13 +155,17 @@ namespace Microsoft.Xna.Framework.Graphics
             Rectangle s = sourceRectangle ?? new Rectangle(0, 0, texture.Width, texture.Height);
             Rectangle d = destinationRectangle;
             if (d.Width <= 0 || d.Height <= 0 || s.Width <= 0 || s.Height <= 0) return;
-            // libgdiplus cuts a stretched part of an image short, so the part is cut out first
-            Bitmap image = texture.Bitmap;
-            if (s.X != 0 || s.Y != 0 || s.Width != texture.Width || s.Height != texture.Height)
-                image = image.Clone(new System.Drawing.Rectangle(s.X, s.Y, s.Width, s.Height), PixelFormat.Format32bppArgb);
-            mDevice.Surface.DrawImage(image, new System.Drawing.Rectangle(d.X, d.Y, d.Width, d.Height));
-            if (image != texture.Bitmap)
-                image.Dispose();
+            System.Drawing.Rectangle dest = new System.Drawing.Rectangle(d.X, d.Y, d.Width, d.Height);
+            if (s.X == 0 && s.Y == 0 && s.Width == texture.Width && s.Height == texture.Height)
+                mDevice.Surface.DrawImage(texture.Bitmap, dest);
+            else if (s.Width == d.Width && s.Height == d.Height)
+                mDevice.Surface.DrawImage(texture.Bitmap, dest, new System.Drawing.Rectangle(s.X, s.Y, s.Width, s.Height), GraphicsUnit.Pixel);
+            else
+            {
+                // libgdiplus cuts a stretched part of an image short, so the part is cut out first
+                using (Bitmap part = texture.Bitmap.Clone(new System.Drawing.Rectangle(s.X, s.Y, s.Width, s.Height), PixelFormat.Format32bppArgb))
+                    mDevice.Surface.DrawImage(part, dest);
+            }
         }
 
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color)
