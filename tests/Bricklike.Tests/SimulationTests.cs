@@ -195,11 +195,7 @@ namespace Bricklike.Tests
         {
             BLPlayer player = Arena(new BLPlayer());
             player.Health = 2;
-            BLItem potion = new BLItem();
-            potion.Type = BLItem.ItemType.HEALTH_POTION;
-            potion.X = 11;
-            potion.Y = 10;
-            Simulator.Items.Add(potion);
+            PutItem(BLItem.ItemType.HEALTH_POTION, 11, 10);
 
             Act(Keys.Right);
 
@@ -302,11 +298,7 @@ namespace Bricklike.Tests
             Assert.Contains(player, Simulator.Creatures);
 
             Arena(player);
-            BLItem treasure = new BLItem();
-            treasure.Type = BLItem.ItemType.MASONS_TREASURE;
-            treasure.X = 10;
-            treasure.Y = 9;
-            Simulator.Items.Add(treasure);
+            PutItem(BLItem.ItemType.MASONS_TREASURE, 10, 9);
             Act(Keys.Up);
             Assert.Equal(BricklikeGame.GameState.VICTORY, mGame.State);
         }

@@ -85,6 +85,16 @@ namespace Bricklike.Tests
             return tile;
         }
 
+        public static BLItem PutItem(BLItem.ItemType type, int x, int y)
+        {
+            BLItem item = new BLItem();
+            item.Type = type;
+            item.X = x;
+            item.Y = y;
+            Simulator.Items.Add(item);
+            return item;
+        }
+
         public static T Add<T>(T creature, int x, int y) where T : BLCreature
         {
             creature.X = x;
