@@ -132,8 +132,13 @@ namespace TalmeLix
         {
             if (Initialized)
             {
-                Cue currentSound = Sounds.GetCue(sound);
-                currentSound.Stop(AudioStopOptions.AsAuthored);
+                try
+                {
+                    SoundMap[sound].Stop(AudioStopOptions.AsAuthored);
+                }
+                catch (KeyNotFoundException)
+                {
+                }
             }
         }
 
