@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Storage;
 using TalmeLix;
 using Xunit;
 
@@ -117,7 +116,7 @@ namespace Bricklike.Tests
         [Fact]
         public void SavedDataKeepsDefaultsIncrementsOnlyWhatExistsAndResets()
         {
-            string file = Path.Combine(StorageContainer.TitleLocation, "Savegame.xml");
+            string file = ScreenTests.SaveFile;
             File.Delete(file);
             new TestGame();
             DataCollector data = DataCollector.Get();

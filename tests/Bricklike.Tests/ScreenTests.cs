@@ -15,7 +15,7 @@ namespace Bricklike.Tests
 {
     public class ScreenTests
     {
-        static string SaveFile = Path.Combine(StorageContainer.TitleLocation, "Savegame.xml");
+        internal static string SaveFile = Path.Combine(StorageContainer.TitleLocation, "Savegame.xml");
 
         // From the title through New Game and the chosen character to the story
         static TestGame ToStory(int character)
