@@ -77,6 +77,13 @@ namespace Bricklike
                     LastAction = act;
                 }
             }
+            // Past the map edge there is nothing left to hit. Destroy self!
+            else
+            {
+                BLSimulator.Simulator.DestroyCreature(this);
+                LastAction = new BLAction();
+                waitTime = 1;
+            }
 
             LastAction.EndTime = LastAction.StartTime + waitTime;
             LastAction.Owner = this;

@@ -212,6 +212,7 @@ namespace Bricklike
     {
         public BLWaterDemon()
         {
+            Name = "Water Demon";
             TileSpecialties.Clear();
             TileSpecialties.Add(4);
         }
@@ -307,6 +308,7 @@ namespace Bricklike
     {
         public BLLavaSlug()
         {
+            Name = "Lava Slug";
             Trail = 5;
             TileSpecialties.Clear();
             TileSpecialties.Add(Trail);
@@ -320,6 +322,7 @@ namespace Bricklike
     {
         public BLTrapMaster()
         {
+            Name = "Trap Master";
             Trail = 7;
             TileSpecialties.Clear();
             TileSpecialties.Add(Trail);

@@ -29,7 +29,7 @@ namespace Bricklike
         public static string[] ItemNames = { "Health Potion", "Speed Boots", "Gauntlet",
                                                "Hammer of Great Justice", "Bag of Slightly More Holding", "Heart",
                                                "Lava Specialty", "Acid Specialty", "Water Specialty", "Trap Specialty",
-                                               "Lava Preservation", "Acid Preservation", "Wall Preservation", "Water Preservation", "Trap Preservation",
+                                               "Lava Preservation", "Acid Preservation", "Water Preservation", "Trap Preservation",
                                                "Mason's Treasure" };
         public ItemType Type;
         public int X, Y;

@@ -40,7 +40,7 @@ namespace Bricklike
 
             // Insert start tile
             PathNode it = new PathNode(startX, startY);
-            it.Cost = 0;
+            it.Cost = it.GoalDistance(endX, endY);
 
             PathNode goalTile = new PathNode(endX, endY);
 
@@ -85,11 +85,14 @@ namespace Bricklike
                             if (it.Y != newPathTile.Y)
                                 stepCost++;
 
-                            // Add step cost to previous step cost to get total cost to newPathTile
-                            int total = it.Cost + stepCost + newPathTile.GoalDistance(endX, endY);
+                            // Cost is the steps taken plus the distance left, so the previous tile's distance is taken out
+                            int total = it.Cost - it.GoalDistance(endX, endY) + stepCost + newPathTile.GoalDistance(endX, endY);
 
                             if (total < newPathTile.Cost)
                             {
+                                // A tile already in the heap is not moved up by a new cost: it goes in again as a new tile
+                                if (newPathTile.OnOpen)
+                                    FilledTiles[newX, newY] = newPathTile = new PathNode(newX, newY);
                                 newPathTile.Cost = total;
                                 newPathTile.Parent = it;
                             }

@@ -220,7 +220,7 @@ namespace Bricklike
 		    GraphicsDevice graphicsDevice = BricklikeGame.Game.GraphicsDevice;
 		    // Blending is off, so the title image is drawn opaque and stretched over the full
 		    // 1280x720 screen.
-		    spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.None);
+		    spriteBatch.Begin(SpriteBlendMode.None, SpriteSortMode.Immediate, SaveStateMode.None);
 		    graphicsDevice.SamplerStates[0].MagFilter = TextureFilter.None;
 		    spriteBatch.Draw(TitleTex, new Rectangle(0, 0, 1280, 720), Color.White);
 		    spriteBatch.End();
@@ -443,7 +443,7 @@ namespace Bricklike
             BLCharSelector selector = BLCharSelector.Get();
 
             BLCharSelector.Character c = selector.Characters[selector.CurrentSelection];
-            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Deferred, SaveStateMode.None);
+            spriteBatch.Begin(SpriteBlendMode.AlphaBlend, SpriteSortMode.Immediate, SaveStateMode.None);
 
             BricklikeGame.Game.Graphics.GraphicsDevice.SamplerStates[0].MagFilter = TextureFilter.None;
             spriteBatch.Draw(CharSelectTex, new Rectangle(0, 0, 1280, 720), Color.White);

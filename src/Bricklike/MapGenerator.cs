@@ -507,6 +507,7 @@ namespace Bricklike
                 StreamReader roomReader = new StreamReader(fileName);
                 RoomSet currentSet = new RoomSet();
 
+                using (roomReader)
                 while (!roomReader.EndOfStream)
                 {
                     String currentLine = roomReader.ReadLine();

@@ -270,10 +270,11 @@ namespace TalmeLix
                 catch { return false; }
             }
             // Create a new file and save the data to it
-            FileStream file = File.Open(t, FileMode.OpenOrCreate);
-            XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
-            serializer.Serialize(file, Data);
-            file.Close();
+            using (FileStream file = File.Open(t, FileMode.OpenOrCreate))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
+                serializer.Serialize(file, Data);
+            }
 
             return true;
         }
@@ -288,10 +289,11 @@ namespace TalmeLix
                 return false;
             }
 
-            FileStream file = File.Open(t, FileMode.Open, FileAccess.Read);
-            XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
-            Data = (SaveableData)serializer.Deserialize(file);
-            file.Close();
+            using (FileStream file = File.Open(t, FileMode.Open, FileAccess.Read))
+            {
+                XmlSerializer serializer = new XmlSerializer(typeof(SaveableData));
+                Data = (SaveableData)serializer.Deserialize(file);
+            }
 
             return true;
         }

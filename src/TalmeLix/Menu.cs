@@ -177,8 +177,8 @@ namespace TalmeLix
                     --i.SelectY;
             }
             --CursorMaxY;
-            if (CursorMaxY != 0)
-                CursorPosY %= CursorMaxY;
+            if (CursorMaxY >= 0)
+                CursorPosY %= CursorMaxY + 1;
             else
                 CursorPosY = 0;
         }

@@ -57,6 +57,7 @@ namespace TalmeLix
             xml.XmlResolver = null;
             Menu currentmenu = null;
             MenuItem currentItem = null;
+            using (xml)
             while (xml.Read())
             {
                 if (xml.NodeType == XmlNodeType.Element)
@@ -69,6 +70,7 @@ namespace TalmeLix
                         }
 
                         currentmenu = new Menu();
+                        currentItem = null;
                         Rectangle size = new Rectangle();
                         SpriteFont font = Font;
                         Texture2D border = MenuTex;
@@ -216,7 +218,7 @@ namespace TalmeLix
                         currentItem = new MenuItem(text, action, data, desc, locks, x, y, selX, selY);
                         currentmenu.AddItem(currentItem);
                     }
-                    else if (xml.Name == "ActionElement" && null != currentmenu)
+                    else if (xml.Name == "ActionElement" && null != currentItem)
                     {
                         while (xml.MoveToNextAttribute())
                         {
@@ -270,9 +272,9 @@ namespace TalmeLix
                             {
                                 border = Content.Load<Texture2D>(xml.Value);
                             }
-                            frame.Initialize(Sprites, border, font, size);
-                            LoadedFrames.Add(frame);
                         }
+                        frame.Initialize(Sprites, border, font, size);
+                        LoadedFrames.Add(frame);
                     } else if (xml.Name == "Image")
                     {
                         int x = 0, y = 0;
@@ -311,6 +313,7 @@ namespace TalmeLix
                         }
                         ImageItem imgItem = new ImageItem(img, asset, x, y);
                         currentmenu.AddItem(imgItem);
+                        currentItem = imgItem;
                     }
                 }
             }

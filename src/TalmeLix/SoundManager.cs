@@ -180,6 +180,7 @@ namespace TalmeLix
             reader.XmlResolver = null;
             SongData currentSong = null;
 
+            using (reader)
             while (reader.Read())
             {
                 if (reader.NodeType == XmlNodeType.Element)

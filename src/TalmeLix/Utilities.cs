@@ -64,6 +64,7 @@ namespace TalmeLix
             }
             Texture2D result = new Texture2D(device, tex1.Width, tex1.Height);
             result.SetData<Color>(data);
+            tex1.Dispose();
             return result;
         }
 
@@ -75,7 +76,7 @@ namespace TalmeLix
             int paletteCount = 0;
             int width = image.Width;
             int height = image.Height;
-            Color[] tempPalette = new Color[width * height];
+            Color[] tempPalette = new Color[palette.Length + width * height];
             Color[] colors = new Color[width * height];
             image.GetData<Color>(colors);
             grid = new int[width, height];

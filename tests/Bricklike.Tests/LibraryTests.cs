@@ -157,6 +157,13 @@ namespace Bricklike.Tests
             Utilities.PalettizeBitmap(image, ref grid, ref palette);
             Assert.Equal(new[] { blue, red, white, gray }, palette);
             Assert.Equal(new[,] { { 1, 3 }, { 0, 3 }, { 2, 1 } }, grid);
+
+            // A palette longer than the image, and a colour new to it
+            Texture2D dot = new Texture2D(null, 1, 1);
+            dot.SetData(new[] { Color.Black });
+            Utilities.PalettizeBitmap(dot, ref grid, ref palette);
+            Assert.Equal(new[] { blue, red, white, gray, Color.Black }, palette);
+            Assert.Equal(new[,] { { 4 } }, grid);
         }
 
         [Fact]

@@ -18,6 +18,15 @@ namespace Bricklike.Tests
             return Simulator.Tiles.Cast<BLTile>().Count(t => t.Type == (int)type);
         }
 
+        // The steps of the way that an enemy finds to the player at (10, 10)
+        static int Steps(BLEnemy enemy)
+        {
+            int steps = 0;
+            for (PathNode node = BLPathFinding.FindPath(enemy.X, enemy.Y, 10, 10, Simulator.Tiles, enemy); node.Parent != null; node = node.Parent)
+                steps++;
+            return steps;
+        }
+
         // Walls above and below row 10, so that the way along it is the only way
         static void Corridor()
         {
@@ -201,6 +210,7 @@ namespace Bricklike.Tests
 
             Assert.Equal(7, player.Health);
             Assert.Empty(Simulator.Items);
+            Assert.Equal("Water Preservation", BLItem.ItemNames[(int)BLItem.ItemType.TILE_NODECAY_WATER]);
         }
 
         [Fact]
@@ -215,6 +225,25 @@ namespace Bricklike.Tests
             Assert.Equal(new[] { 11, 10 }, new[] { rat.X, rat.Y });
             Assert.Equal(9, player.Health);
             Assert.Equal(new[] { 30, 30 }, new[] { far.X, far.Y });
+        }
+
+        [Fact]
+        public void EnemiesFindTheShortestWayRoundWalls()
+        {
+            Arena(new BLPlayer());
+            foreach (int y in new[] { 5, 6, 7, 8 })
+                Put(5, y, BLTile.TileType.IMMOVEABLE, 0);
+            Put(6, 9, BLTile.TileType.IMMOVEABLE, 0);
+            Put(8, 9, BLTile.TileType.IMMOVEABLE, 0);
+            Put(8, 10, BLTile.TileType.IMMOVEABLE, 0);
+            Assert.Equal(13, Steps(Add(new BLRat(), 3, 6)));
+
+            // A tile already waiting in the search is reached again by a shorter way
+            Arena(new BLPlayer());
+            Put(10, 8, BLTile.TileType.IMMOVEABLE, 0);
+            Put(15, 9, BLTile.TileType.IMMOVEABLE, 0);
+            Put(16, 8, BLTile.TileType.IMMOVEABLE, 0);
+            Assert.Equal(9, Steps(Add(new BLRat(), 17, 8)));
         }
 
         [Fact]
@@ -282,6 +311,7 @@ namespace Bricklike.Tests
             shoot.Y = 30;
             shoot.ShootDirection = (int)BLArrowTile.Direction.WEST;
             shoot.DoAction();
+            Put(0, 30, BLTile.TileType.FLOOR, 0);
 
             Run(1);
 
