@@ -84,42 +84,42 @@ namespace Bricklike
             }
             if (Type == ItemType.TILE_SPECIALTY_ACID)
             {
-                if (!player.TileSpecialties.Contains(BLTile.BLTileType.ACID)) { player.TileSpecialties.Add(BLTile.BLTileType.ACID); }
+                if (!player.TileSpecialties.Contains((int)BLTile.TileType.ACID)) { player.TileSpecialties.Add((int)BLTile.TileType.ACID); }
                 BLLog.Get().Log("Acid no longer hurts you.");
             }
             if (Type == ItemType.TILE_SPECIALTY_LAVA)
             {
-                if (!player.TileSpecialties.Contains(BLTile.BLTileType.LAVA)) { player.TileSpecialties.Add(BLTile.BLTileType.LAVA); }
+                if (!player.TileSpecialties.Contains((int)BLTile.TileType.LAVA)) { player.TileSpecialties.Add((int)BLTile.TileType.LAVA); }
                 BLLog.Get().Log("Lava no longer hurts you.");
             }
             if (Type == ItemType.TILE_SPECIALTY_TRAP)
             {
-                if (!player.TileSpecialties.Contains(BLTile.BLTileType.TRAP)) { player.TileSpecialties.Add(BLTile.BLTileType.TRAP); }
+                if (!player.TileSpecialties.Contains((int)BLTile.TileType.TRAP)) { player.TileSpecialties.Add((int)BLTile.TileType.TRAP); }
                 BLLog.Get().Log("Traps no longer scare you!");
             }
             if (Type == ItemType.TILE_SPECIALTY_WATER)
             {
-                if (!player.TileSpecialties.Contains(BLTile.BLTileType.WATER)) { player.TileSpecialties.Add(BLTile.BLTileType.WATER); }
+                if (!player.TileSpecialties.Contains((int)BLTile.TileType.WATER)) { player.TileSpecialties.Add((int)BLTile.TileType.WATER); }
                 BLLog.Get().Log("You're no longer afraid of the water.");
             }
             if (Type == ItemType.TILE_NODECAY_ACID)
             {
-                if (!player.TilePreservations.Contains(BLTile.BLTileType.ACID)) { player.TilePreservations.Add(BLTile.BLTileType.ACID); }
+                if (!player.TilePreservations.Contains((int)BLTile.TileType.ACID)) { player.TilePreservations.Add((int)BLTile.TileType.ACID); }
                 BLLog.Get().Log("Acid no longer decays while you hold it.");
             }
             if (Type == ItemType.TILE_NODECAY_LAVA)
             {
-                if (!player.TilePreservations.Contains(BLTile.BLTileType.LAVA)) { player.TilePreservations.Add(BLTile.BLTileType.LAVA); }
+                if (!player.TilePreservations.Contains((int)BLTile.TileType.LAVA)) { player.TilePreservations.Add((int)BLTile.TileType.LAVA); }
                 BLLog.Get().Log("Lava no longer decays while you hold it.");
             }
             if (Type == ItemType.TILE_NODECAY_TRAP)
             {
-                if (!player.TilePreservations.Contains(BLTile.BLTileType.TRAP)) { player.TilePreservations.Add(BLTile.BLTileType.TRAP); }
+                if (!player.TilePreservations.Contains((int)BLTile.TileType.TRAP)) { player.TilePreservations.Add((int)BLTile.TileType.TRAP); }
                 BLLog.Get().Log("Traps no longer decay while you hold them.");
             }
             if (Type == ItemType.TILE_NODECAY_WATER)
             {
-                if (!player.TilePreservations.Contains(BLTile.BLTileType.WATER)) { player.TilePreservations.Add(BLTile.BLTileType.WATER); }
+                if (!player.TilePreservations.Contains((int)BLTile.TileType.WATER)) { player.TilePreservations.Add((int)BLTile.TileType.WATER); }
                 BLLog.Get().Log("Water no longer decays while you hold it.");
             }
             if (Type == ItemType.MASONS_TREASURE)

@@ -19,12 +19,6 @@ namespace Bricklike
             ARROW_SHOOTER = 10,
         }
 
-        // The map generator's older names for the same tile numbers
-        public static class BLTileType
-        {
-            public const int STONE = 0, BRICK = 1, FINE_BRICK = 2, PIT = 3, WATER = 4, LAVA = 5, ACID = 6, TRAP = 7, STAIR_DOWN = 8;
-        }
-
         private int mType;
         public int Type 
         {

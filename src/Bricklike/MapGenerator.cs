@@ -140,7 +140,7 @@ namespace Bricklike
             {
                 for (int j = 0; j < convMap.GetLength(1); j++)
                 {
-                    if (convMap[i, j].Type == BLTile.BLTileType.STONE)
+                    if (convMap[i, j].Type == (int)BLTile.TileType.FLOOR)
                     {
                         freeList.Add(new IntVector2(i, j));
                     }
@@ -225,7 +225,7 @@ namespace Bricklike
         {
             int rand = rng.Next(freeList.Count);
             IntVector2 loc = freeList[rand];
-            map[loc.X, loc.Y].Type = BLTile.BLTileType.STAIR_DOWN;
+            map[loc.X, loc.Y].Type = (int)BLTile.TileType.STAIR_DOWN;
             freeList.RemoveAt(rand);
         }
 
@@ -233,18 +233,18 @@ namespace Bricklike
         {
             if (type == RandomMapGenerator.TILETYPE_EMPTY)
             {
-                return (int) BLTile.BLTileType.PIT;
+                return (int) BLTile.TileType.VOID;
             } else if (type == RandomMapGenerator.TILETYPE_EXIT)
             {
-                return (int) BLTile.BLTileType.STAIR_DOWN;
+                return (int) BLTile.TileType.STAIR_DOWN;
             } else if (type == RandomMapGenerator.TILETYPE_WALL)
             {
-                return (int) BLTile.BLTileType.FINE_BRICK;
+                return (int) BLTile.TileType.IMMOVEABLE;
             } else if (type == RandomMapGenerator.TILETYPE_FLOOR)
             {
-                return (int) BLTile.BLTileType.STONE;
+                return (int) BLTile.TileType.FLOOR;
             }
-            return (int) BLTile.BLTileType.PIT;
+            return (int) BLTile.TileType.VOID;
         }
 
         private static void PlaceRandomWalls(BLTile[,] map, Random rng)
@@ -253,7 +253,7 @@ namespace Bricklike
             {
                 for (int j = 0; j < map.GetLength(1); j++)
                 {
-                    if (map[i,j].Type == BLTile.BLTileType.STONE)
+                    if (map[i,j].Type == (int)BLTile.TileType.FLOOR)
                     {
                         PlaceRandomWall(i, j, map, rng);
                     }
@@ -270,27 +270,27 @@ namespace Bricklike
 
             if (temp < 0.025)
             {
-                wallType = (int) BLTile.BLTileType.ACID;
+                wallType = (int) BLTile.TileType.ACID;
                 wallLevel = rng.Next(3) + 1;
             } else if (temp < 0.05)
             {
-                wallType = (int)BLTile.BLTileType.LAVA;
+                wallType = (int)BLTile.TileType.LAVA;
                 wallLevel = rng.Next(3) + 1;
             } else if (temp < 0.075)
             {
-                wallType = (int)BLTile.BLTileType.WATER;
+                wallType = (int)BLTile.TileType.WATER;
                 wallLevel = rng.Next(3) + 1;
             } else if (temp < 0.1)
             {
-                wallType = (int)BLTile.BLTileType.TRAP;
+                wallType = (int)BLTile.TileType.TRAP;
                 wallLevel = rng.Next(3) + 1;
             } else if (temp < 0.15)
             {
-                wallType = (int)BLTile.BLTileType.BRICK;
+                wallType = (int)BLTile.TileType.STONE;
                 wallLevel = 3;
             } else if (temp < 0.4)
             {
-                wallType = (int)BLTile.BLTileType.BRICK;
+                wallType = (int)BLTile.TileType.STONE;
                 wallLevel = 2;
             }
 
@@ -305,7 +305,7 @@ namespace Bricklike
                         int ny = y + j;
                         if (nx >= 0 && ny >= 0 &&
                             nx < map.GetLength(0) &&
-                            ny < map.GetLength(1) && map[nx, ny].Type == BLTile.BLTileType.STONE)
+                            ny < map.GetLength(1) && map[nx, ny].Type == (int)BLTile.TileType.FLOOR)
                         {
                             map[nx, ny].Type = wallType;
                             map[nx, ny].Level = wallLevel;
@@ -324,7 +324,7 @@ namespace Bricklike
                         if (Math.Sqrt(i*i + j*j) <= 1 &&
                             nx >= 0 && ny >= 0 &&
                             nx < map.GetLength(0) &&
-                            ny < map.GetLength(1) && map[nx, ny].Type == BLTile.BLTileType.STONE)
+                            ny < map.GetLength(1) && map[nx, ny].Type == (int)BLTile.TileType.FLOOR)
                         {
                             map[nx, ny].Type = wallType;
                             map[nx, ny].Level = wallLevel;
@@ -349,7 +349,7 @@ namespace Bricklike
         private static void PlaceSafeTile(int x, int y, int type, int level, BLTile[,] map)
         {
             GetSafeCoords(ref x, ref y, map);
-            if (map[x,y].Type == BLTile.BLTileType.STONE)
+            if (map[x,y].Type == (int)BLTile.TileType.FLOOR)
             {
                 map[x, y].Type = type;
                 map[x, y].Level = level;
