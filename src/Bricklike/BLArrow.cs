@@ -36,7 +36,7 @@ namespace Bricklike
                         if (t.Level <= 0)
                         {
                             BLTile newT = new BLTile();
-                            newT.Type = 0;
+                            newT.Type = (int)BLTile.TileType.FLOOR;
                             tiles[newX, newY] = newT;
                             BLLog.Get().Log("Arrow destroyed a tile.");
                         }

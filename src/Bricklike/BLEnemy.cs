@@ -202,7 +202,7 @@ namespace Bricklike
             MaxMoves = 3;
             Name = "Fire Demon";
 
-            TileSpecialties.Add(5);
+            TileSpecialties.Add((int)BLTile.TileType.LAVA);
         }
     }
     #endregion
@@ -214,7 +214,7 @@ namespace Bricklike
         {
             Name = "Water Demon";
             TileSpecialties.Clear();
-            TileSpecialties.Add(4);
+            TileSpecialties.Add((int)BLTile.TileType.WATER);
         }
     }
     #endregion
@@ -235,10 +235,10 @@ namespace Bricklike
             MaxMoves = 2;
             Name = "Tornado";
 
-            TileSpecialties.Add(4); // Water Tile
-            TileSpecialties.Add(7); // Fog Tile
-            TileSpecialties.Add(5); // Fire Tile
-            TileSpecialties.Add(6); // Acid Tile
+            TileSpecialties.Add((int)BLTile.TileType.WATER);
+            TileSpecialties.Add((int)BLTile.TileType.TRAP);
+            TileSpecialties.Add((int)BLTile.TileType.LAVA);
+            TileSpecialties.Add((int)BLTile.TileType.ACID);
         }
     }
     #endregion
@@ -296,7 +296,7 @@ namespace Bricklike
             MaxMoves = 3;
             Name = "Acid Slug";
 
-            Trail = 6;
+            Trail = (int)BLTile.TileType.ACID;
             TileSpecialties.Clear();
             TileSpecialties.Add(Trail);
         }
@@ -309,7 +309,7 @@ namespace Bricklike
         public BLLavaSlug()
         {
             Name = "Lava Slug";
-            Trail = 5;
+            Trail = (int)BLTile.TileType.LAVA;
             TileSpecialties.Clear();
             TileSpecialties.Add(Trail);
         }
@@ -323,7 +323,7 @@ namespace Bricklike
         public BLTrapMaster()
         {
             Name = "Trap Master";
-            Trail = 7;
+            Trail = (int)BLTile.TileType.TRAP;
             TileSpecialties.Clear();
             TileSpecialties.Add(Trail);
         }

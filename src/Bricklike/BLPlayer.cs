@@ -135,7 +135,7 @@ namespace Bricklike {
                     BLBasicCreate createAction = new BLBasicCreate();
                     createAction.X = X + HeadingX;
                     createAction.Y = Y + HeadingY;
-                    createAction.Type = 1;
+                    createAction.Type = (int)BLTile.TileType.STONE;
                     createAction.Level = 1;
 
                     createAction.EndTime = createAction.StartTime + CreateDuration;

@@ -13,7 +13,7 @@ namespace Bricklike
 		/// <summary>
 		/// Starts at int.MaxValue so unreached nodes sort last.
 		/// </summary>
-		public int Cost = 0x7fffffff;
+		public int Cost = int.MaxValue;
 		public bool OnClosed;
 		public bool OnOpen;
 		public PathNode Parent;

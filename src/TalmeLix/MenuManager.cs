@@ -81,7 +81,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    size.X = -2;
+                                    size.X = (int)Menu.EPos.CENTER;
                                 } else
                                 {
                                     size.X = Convert.ToInt32(xml.Value);
@@ -91,7 +91,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    size.Y = -2;
+                                    size.Y = (int)Menu.EPos.CENTER;
                                 }
                                 else
                                 {
@@ -102,7 +102,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Auto")
                                 {
-                                    size.Width = -1;
+                                    size.Width = (int)Menu.EPos.AUTO;
                                 }
                                 else
                                 {
@@ -113,7 +113,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Auto")
                                 {
-                                    size.Height = -1;
+                                    size.Height = (int)Menu.EPos.AUTO;
                                 }
                                 else
                                 {
@@ -147,8 +147,8 @@ namespace TalmeLix
                         string data = "";
                         string desc = "";
                         string locks = "";
-                        int x = -1, y = -1;
-                        int selX = -2, selY = -2;
+                        int x = (int)Menu.EPos.AUTO, y = (int)Menu.EPos.AUTO;
+                        int selX = (int)Menu.ESel.AUTO, selY = (int)Menu.ESel.AUTO;
 
                         while (xml.MoveToNextAttribute())
                         {
@@ -168,7 +168,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    x = -2;
+                                    x = (int)Menu.EPos.CENTER;
                                 } else
                                 {
                                     x = Convert.ToInt32(xml.Value);
@@ -178,7 +178,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    y = -2;
+                                    y = (int)Menu.EPos.CENTER;
                                 }
                                 else
                                 {
@@ -189,8 +189,8 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "None")
                                 {
-                                    selX = -1;
-                                    selY = -1;
+                                    selX = (int)Menu.ESel.NONE;
+                                    selY = (int)Menu.ESel.NONE;
                                 }
                                 else
                                 {
@@ -286,7 +286,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    x = -2;
+                                    x = (int)Menu.EPos.CENTER;
                                 }
                                 else
                                 {
@@ -297,7 +297,7 @@ namespace TalmeLix
                             {
                                 if (xml.Value == "Center")
                                 {
-                                    y = -2;
+                                    y = (int)Menu.EPos.CENTER;
                                 }
                                 else
                                 {
