@@ -188,7 +188,7 @@ namespace Bricklike
                 enem.X = tempLoc.X;
                 enem.Y = tempLoc.Y;
                 freeList.RemoveAt(temp);
-                creatures.Add((BLCreature) enem);
+                creatures.Add(enem);
             }
 
             for (int i = 0; i < numArrows; i++)
@@ -202,7 +202,7 @@ namespace Bricklike
                 tile.Level = rng.Next(4);
                 convMap[tempLoc.X, tempLoc.Y] = tile;
                 freeList.RemoveAt(temp);
-                activeTiles.Add((BLActiveTile)tile);
+                activeTiles.Add(tile);
             }
 
             for (int i = 0; i < numItems; i++)

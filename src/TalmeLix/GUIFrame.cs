@@ -60,8 +60,8 @@ namespace TalmeLix
             MenuTex = tex;
             Font = font;
             MenuRect = rect;
-            LineOffset.X = (float)MenuTex.Width / 3.0f;
-            LineOffset.Y = (float)MenuTex.Height / 3.0f;
+            LineOffset.X = MenuTex.Width / 3.0f;
+            LineOffset.Y = MenuTex.Height / 3.0f;
             LineSize = font.MeasureString(LongestString);
             Reset();
         }

@@ -99,9 +99,9 @@ namespace TalmeLix
             if (MenuRect.Height == (int)EPos.AUTO)
                 MenuRect.Height = maxY - minY + (int)LineOffset.Y * 2;
             if (MenuRect.X == (int)EPos.CENTER)
-                MenuRect.X = (int)((width - MenuRect.Width) / 2);
+                MenuRect.X = (width - MenuRect.Width) / 2;
             if (MenuRect.Y == (int)EPos.CENTER)
-                MenuRect.Y = (int)((height - MenuRect.Height) / 2);
+                MenuRect.Y = (height - MenuRect.Height) / 2;
 
             for (int i = 0; i < Items.Count; i++)
             {

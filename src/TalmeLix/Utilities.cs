@@ -36,9 +36,9 @@ namespace TalmeLix
         // Reverses what ColorToVec3 does. Clamps the Vector3 between 0 and 1.
         public static void Vec3ToColor(Vector3 input, ref Color output)
         {
-            float normalizedX = (float)Math.Max(Math.Min(input.X, 1.0f), 0.0f);
-            float normalizedY = (float)Math.Max(Math.Min(input.Y, 1.0f), 0.0f);
-            float normalizedZ = (float)Math.Max(Math.Min(input.Z, 1.0f), 0.0f);
+            float normalizedX = Math.Max(Math.Min(input.X, 1.0f), 0.0f);
+            float normalizedY = Math.Max(Math.Min(input.Y, 1.0f), 0.0f);
+            float normalizedZ = Math.Max(Math.Min(input.Z, 1.0f), 0.0f);
             Utilities.BuildColor(normalizedX, normalizedY, normalizedZ, 1.0f, ref output);
         }
 
