@@ -60,13 +60,13 @@ namespace Bricklike
         {
             BLCreature Player = BLSimulator.Simulator.Player;
             // The following two numbers decide whether the enemy is adjacent
-            int xDir = Math.Abs(Player.X - X);// Ranges from 0 to infinity
-            int yDir = Math.Abs(Player.Y - Y);// Ranges from 0 to infinity
+            int xDistance = Math.Abs(Player.X - X);// Ranges from 0 to infinity
+            int yDistance = Math.Abs(Player.Y - Y);// Ranges from 0 to infinity
             // Default wait time
             double waitTime = BLAction.WaitTime;
 
             // Attack if one tile away
-            if ((xDir <= 1 && yDir <= 0) || (xDir <= 0 && yDir <= 1))
+            if ((xDistance <= 1 && yDistance <= 0) || (xDistance <= 0 && yDistance <= 1))
             {
                 // Attack
                 BLAttack act = new BLAttack();
@@ -77,7 +77,7 @@ namespace Bricklike
                 LastAction = act;
             }
             // Otherwise chase or destroy
-            else if (xDir <= SearchDistance && yDir <= SearchDistance)
+            else if (xDistance <= SearchDistance && yDistance <= SearchDistance)
             {
                 BLMove act = new BLMove();
 

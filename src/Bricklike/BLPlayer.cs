@@ -73,10 +73,10 @@ namespace Bricklike {
 			// The press that started the run must be let go before it acts
 			mPrevPadState.Reset();
 
-			ActionDescriptor createStone = new ActionDescriptor();
-			createStone.Ability = Ability.PLACE_STONE;
-			createStone.Description = "Place Tile";
-            createStone.Button = ButtonIcon.X;
+			ActionDescriptor placeStone = new ActionDescriptor();
+			placeStone.Ability = Ability.PLACE_STONE;
+			placeStone.Description = "Place Tile";
+            placeStone.Button = ButtonIcon.X;
 
 			ActionDescriptor destroyStone = new ActionDescriptor();
 			destroyStone.Ability = Ability.DESTROY_STONE;
@@ -88,7 +88,7 @@ namespace Bricklike {
 			pickupStone.Description = "Pickup Tile";
 			pickupStone.Button = ButtonIcon.A;
 
-			AvailableActions.Add(createStone);
+			AvailableActions.Add(placeStone);
             AvailableActions.Add(destroyStone);
             AvailableActions.Add(pickupStone);
 		}
@@ -180,14 +180,14 @@ namespace Bricklike {
             }
 
 
-            bool LPressed, RPressed, LHeld, RHeld;
-            Utilities.CheckExtraButtons(0, out LPressed, out RPressed, out LHeld, out RHeld, ref mPrevPadState);
+            bool start, back, leftBumper, rightBumper;
+            Utilities.CheckExtraButtons(0, out start, out back, out leftBumper, out rightBumper, ref mPrevPadState);
 
-            if ( LHeld ) {
+            if ( leftBumper ) {
                 SelectedInventoryItem = ( SelectedInventoryItem - 1 + MaxInventorySize ) % MaxInventorySize;
             }
 
-            if ( RHeld ) {
+            if ( rightBumper ) {
                 SelectedInventoryItem = (SelectedInventoryItem + 1 + MaxInventorySize) % MaxInventorySize;
             }
 

@@ -372,7 +372,7 @@ namespace Bricklike
 
         public int[,] GenerateDungeon(int width, int height, Random rng)
         {
-            int[,] mMap = new int[width, height];
+            int[,] map = new int[width, height];
             
             RoomSet roomSet = ReadRoomSet("Content/Data/roomset.txt");
             List<IntVector2> exitList = new List<IntVector2>();
@@ -380,7 +380,7 @@ namespace Bricklike
             IntVector2 spawnLocation = new IntVector2(width / 2, height / 2);
             Room spawnMap = roomSet.GetRandomRoom(rng);
             IntVector2 spawnExit = spawnMap.Exits[rng.Next(spawnMap.Exits.Count)];
-            PlaceRoom(mMap, spawnLocation, spawnMap, spawnExit, exitList);
+            PlaceRoom(map, spawnLocation, spawnMap, spawnExit, exitList);
 
             for (int i = 50, x = 5000; i > 0 && x > 0; --x)
             {
@@ -390,15 +390,15 @@ namespace Bricklike
                 int nextExitIndex = rng.Next(nextRoom.Exits.Count);
                 IntVector2 roomExit = nextRoom.Exits[nextExitIndex];
 
-                if (TestRoom(mMap, mapExit, nextRoom, roomExit, width, height))
+                if (TestRoom(map, mapExit, nextRoom, roomExit, width, height))
                 {
-                    PlaceRoom(mMap, mapExit, nextRoom, roomExit, exitList);
+                    PlaceRoom(map, mapExit, nextRoom, roomExit, exitList);
                     --i;
                 }
             }
             
-            PostPass(mMap, width, height);
-            return mMap;
+            PostPass(map, width, height);
+            return map;
         }
 
         protected void PostPass(int[,] map, int width, int height)
@@ -530,15 +530,15 @@ namespace Bricklike
                             Room currentRoom = new Room(roomName, roomX, roomY, prob);
                             int j, i;
                             String currentString;
-                            int ascii;
+                            int tileType;
                             for (j = 0; j < roomY; ++j)
                             {
                                 currentString = roomReader.ReadLine();
                                 for (i = 0; i < roomX; ++i)
                                 {
-                                    ascii = (int)(char.GetNumericValue(currentString[i]) + .5);
-                                    currentRoom.Map[i, j] = ascii;
-                                    if (ascii == TILETYPE_EXIT)
+                                    tileType = (int)(char.GetNumericValue(currentString[i]) + .5);
+                                    currentRoom.Map[i, j] = tileType;
+                                    if (tileType == TILETYPE_EXIT)
                                     {
                                         currentRoom.Exits.Add(new IntVector2(i, j));
                                     }

@@ -205,26 +205,25 @@ namespace TalmeLix
             if (SubMenu != null)
                 return SubMenu.Update(gameTime);
             
-            bool dir0, dir1, dir2, dir3;
-            dir0 = dir1 = dir2 = dir3 = false;
-            Utilities.CheckDirections(0, out dir0, out dir1, out dir2, out dir3, ref PrevState);
-            if (dir3 && CursorPosY < CursorMaxY)
+            bool left, right, up, down;
+            Utilities.CheckDirections(0, out left, out right, out up, out down, ref PrevState);
+            if (down && CursorPosY < CursorMaxY)
             {
                 SoundManager.Get().PlaySound("blip1");
                 CursorPosY++;
             }
-            else if (dir2 && CursorPosY > 0)
+            else if (up && CursorPosY > 0)
             {
                 SoundManager.Get().PlaySound("blip1");
                 CursorPosY--;
             }
 
-            if (dir1 && CursorPosX < CursorMaxX)
+            if (right && CursorPosX < CursorMaxX)
             {
                 SoundManager.Get().PlaySound("blip1");
                 CursorPosX++;
             }
-            else if (dir0 && CursorPosX > 0)
+            else if (left && CursorPosX > 0)
             {
                 SoundManager.Get().PlaySound("blip1");
                 CursorPosX--;
