@@ -556,9 +556,8 @@ namespace Bricklike
 
             spriteBatch.DrawString(HUDFont, p.Name, pos, Color.White);
 
-            string v = p.Race + " " + p.Class;
             pos.Y += StatSpacingY;
-            spriteBatch.DrawString(HUDFont, v, pos, Color.White);
+            spriteBatch.DrawString(HUDFont, p.Race + " " + p.Class, pos, Color.White);
 
             pos.Y += StatSpacingY * 2;
             spriteBatch.DrawString(HUDFont, String.Format("HP: {0:0}/{1:0}", p.Health, p.MaxHealth), pos, Color.White);
@@ -613,16 +612,16 @@ namespace Bricklike
             // Preservations continue below the specialties from the same pos.
             for(int i=0;i<Simulator.Player.TilePreservations.Count;i++)
             {
-                int p2 = Simulator.Player.TilePreservations[i];
+                int preservation = Simulator.Player.TilePreservations[i];
 
                 //Add in Preservations!
-                if (p2 == (int)BLTile.TileType.LAVA)
+                if (preservation == (int)BLTile.TileType.LAVA)
                     spriteBatch.DrawString(HUDFont, "Fire Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.TileType.ACID)
+                if (preservation == (int)BLTile.TileType.ACID)
                     spriteBatch.DrawString(HUDFont, "Acid Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.TileType.WATER)
+                if (preservation == (int)BLTile.TileType.WATER)
                     spriteBatch.DrawString(HUDFont, "Water Preservation", pos, Color.White);
-                if (p2 == (int)BLTile.TileType.TRAP)
+                if (preservation == (int)BLTile.TileType.TRAP)
                     spriteBatch.DrawString(HUDFont, "Trap Preservation", pos, Color.White);
                 pos.Y += StatSpacingY;
 			}
